@@ -1,0 +1,37 @@
+// Stand-in for Unity's UI, TextMesh Pro and events: the widgets hold their values, and nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.UI
+{
+    public class Slider : MonoBehaviour
+    {
+        public float value;
+    }
+}
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : UnityEngine.MonoBehaviour
+    {
+        public string text = "";
+        public UnityEngine.Color color;
+    }
+}
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent
+    {
+        readonly List<Action> listeners = new List<Action>();
+
+        public void AddListener(Action call) => listeners.Add(call);
+
+        public void Invoke()
+        {
+            foreach (Action call in listeners.ToArray())
+                call();
+        }
+    }
+}
