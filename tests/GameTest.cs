@@ -12,8 +12,12 @@ public abstract class GameTest
 {
     protected static readonly string prefsFile = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.json");
 
+    // What the game printed: logs, sounds, effects, addresses opened.
+    protected readonly StringWriter log = new StringWriter();
+
     protected GameTest()
     {
+        Console.SetOut(log);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
         File.Delete(prefsFile);
         Engine.Reset();
