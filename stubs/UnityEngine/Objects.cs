@@ -26,6 +26,7 @@ namespace UnityEngine
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             copy.transform.localScale = original.transform.localScale;
+            Console.WriteLine($"[novo] {copy.name} em {position}");
             foreach (Component component in original.components.Where(c => c is not Transform))
             {
                 Component clone = (Component)component.MemberwiseClone();

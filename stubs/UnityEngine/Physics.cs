@@ -31,7 +31,7 @@ namespace UnityEngine
                 a.Concat(b).Sum(e => Mathf.Abs(Vector3.Dot(e, l))) + 1e-5f);
         }
 
-        // Distance along the ray to where it enters the box; null when it misses or starts inside.
+        // Distance along the ray to where it enters the box; null when it misses or starts inside or on it.
         internal float? Entry(Vector3 origin, Vector3 direction)
         {
             Quaternion toLocal = transform.rotation.inverse;
@@ -49,7 +49,7 @@ namespace UnityEngine
                 near = System.Math.Max(near, System.Math.Min(t1, t2));
                 far = System.Math.Min(far, System.Math.Max(t1, t2));
             }
-            return near <= far && near >= 0f ? near : null;
+            return near <= far && near > 1e-4f ? near : null;
         }
     }
 

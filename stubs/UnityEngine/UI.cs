@@ -21,16 +21,18 @@ namespace TMPro
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
+
     [Serializable]
     public class UnityEvent
     {
-        readonly List<Action> listeners = new List<Action>();
+        readonly List<UnityAction> listeners = new List<UnityAction>();
 
-        public void AddListener(Action call) => listeners.Add(call);
+        public void AddListener(UnityAction call) => listeners.Add(call);
 
         public void Invoke()
         {
-            foreach (Action call in listeners.ToArray())
+            foreach (UnityAction call in listeners.ToArray())
                 call();
         }
     }
