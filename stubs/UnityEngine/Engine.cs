@@ -39,13 +39,12 @@ namespace UnityEngine
             PlayerPrefs.data = null;
         }
 
-        // Frames until the game quits or the given game time has passed; then PlayerPrefs are written, as on quitting.
+        // Frames until the game quits or the given game time has passed.
         public static void Run(float seconds)
         {
             double end = time + seconds - frameStep / 2;
             while (!quit && time < end)
                 Frame();
-            PlayerPrefs.Save();
         }
 
         public static void Frame()
@@ -115,8 +114,6 @@ namespace UnityEngine
                 objects.Remove(go);
                 go.components.ForEach(c => c.destroyed = true);
             }
-            else if (obj is Component component)
-                component.gameObject.components.Remove(component);
             obj.destroyed = true;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's PlayerPrefs and JsonUtility. PlayerPrefs are kept in the JSON file named by the
 // environment variable PLAYERPREFS_FILE (playerprefs.json in the working folder when unset), written on
-// Save and when the host's run ends, and read again at the next start (Engine.Reset).
+// Save (the host saves them too when its run ends, as Unity does on quitting) and read again at the next
+// start (Engine.Reset).
 using System;
 using System.Collections.Generic;
 using System.IO;
