@@ -87,8 +87,11 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Behaviours() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        // The components of a type on the scene's active objects, in scene order.
+        internal static List<T> Components<T>() =>
+            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
+
+        static List<MonoBehaviour> Behaviours() => Components<MonoBehaviour>();
 
         static bool Live(MonoBehaviour b) => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
 

@@ -19,8 +19,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         // The first camera on an active object tagged MainCamera.
-        public static Camera main =>
-            Engine.objects.Where(o => o.tag == "MainCamera" && o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+        public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
     }
 
     public class AudioClip : Object

@@ -39,8 +39,7 @@ namespace UnityEngine
         // Gone at the end of the frame.
         public static void Destroy(Object obj) => Engine.destroyQueue.Add(obj);
 
-        public static T FindFirstObjectByType<T>() where T : Object =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+        public static T FindFirstObjectByType<T>() where T : Object => Engine.Components<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

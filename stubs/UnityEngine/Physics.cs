@@ -69,15 +69,12 @@ namespace UnityEngine
     {
         internal static readonly HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 
-        static List<BoxCollider> Colliders() =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>()).ToList();
-
         // The nearest collider on the mask's layers that the ray enters; one holding the origin is skipped.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             Vector3 dir = direction.normalized;
             hitInfo = default;
-            foreach (BoxCollider box in Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            foreach (BoxCollider box in Engine.Components<BoxCollider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
                 if (box.Entry(origin, dir) is float distance && distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
                     hitInfo = new RaycastHit { point = origin + dir * distance, distance = distance, collider = box };
             return hitInfo.collider != null;
@@ -86,10 +83,10 @@ namespace UnityEngine
         // One physics step: rigidbodies move, then the trigger messages for every pair where one is a trigger.
         internal static void Step()
         {
-            foreach (Rigidbody body in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody body in Engine.Components<Rigidbody>())
                 body.transform.position += body.linearVelocity * Time.deltaTime;
 
-            List<BoxCollider> colliders = Colliders();
+            List<BoxCollider> colliders = Engine.Components<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
