@@ -184,10 +184,11 @@ IEnumerator CompleteSequence()
         // StopEmitting lets particles already emitted fade out instead of vanishing.
         loopFX.Stop(true,
             ParticleSystemStopBehavior.StopEmitting);
-        if (audioSource != null && completeSound != null)
-        {
-            audioSource.PlayOneShot(completeSound);
-        }
+    }
+
+    if (audioSource != null && completeSound != null)
+    {
+        audioSource.PlayOneShot(completeSound);
     }
 
     // Explosão

@@ -16,9 +16,13 @@ public class MusicProximity : MonoBehaviour
 
     private bool playerInside = false;
     private Coroutine fadeCoroutine;
+    private float musicVolume;
 
     void Start()
     {
+        if (audioSource != null)
+            musicVolume = audioSource.volume;
+
         if (audioSource != null && musicNormal != null)
         {
             audioSource.clip = musicNormal;
@@ -66,8 +70,7 @@ public class MusicProximity : MonoBehaviour
 
     private IEnumerator ChangeMusicWithFade(AudioClip newMusic)
     {
-        // A fade cut short leaves volume part-way down, so the restored level can end up lower
-        // than before.
+        // Fades out from where a fade cut short left the volume; fades back in to the music's own level.
         float startVolume = audioSource.volume;
         float timer = 0f;
 
@@ -91,12 +94,12 @@ public class MusicProximity : MonoBehaviour
         while (timer < fadeDuration)
         {
             timer += Time.deltaTime;
-            audioSource.volume = Mathf.Lerp(0f, startVolume, timer / fadeDuration);
+            audioSource.volume = Mathf.Lerp(0f, musicVolume, timer / fadeDuration);
             yield return null;
         }
 
-        // Snaps to the captured level; with fadeDuration 1 and 0.4s frames, the last step
+        // Snaps to the music's own level; with fadeDuration 1 and 0.4s frames, the last step
         // overshoots the timer and clamps.
-        audioSource.volume = startVolume;
+        audioSource.volume = musicVolume;
     }
 }

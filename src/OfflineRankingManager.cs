@@ -48,6 +48,15 @@ public static class OfflineRankingManager
         PlayerPrefs.DeleteKey(OFFLINE_KEY);
     }
 
+    // Removes the first scores of the stored list, leaving any saved after them.
+    public static void RemoveOfflineScores(int count)
+    {
+        OfflineScoreList lista = GetOfflineScores();
+        lista.scores.RemoveRange(0, count);
+        PlayerPrefs.SetString(OFFLINE_KEY, JsonUtility.ToJson(lista));
+        PlayerPrefs.Save();
+    }
+
     public static void SaveRankingCache(string json)
     {
         PlayerPrefs.SetString(RANKING_CACHE_KEY, json);

@@ -42,7 +42,7 @@ public class OnlineLeaderboard : MonoBehaviour
 
     IEnumerator GetRanking()
     {
-        UnityWebRequest www =
+        using UnityWebRequest www =
             UnityWebRequest.Get(url);
 
         yield return www.SendWebRequest();
@@ -93,7 +93,7 @@ public class OnlineLeaderboard : MonoBehaviour
             form.AddField("nome", score.nome);
             form.AddField("pontos", score.pontos);
 
-            UnityWebRequest www =
+            using UnityWebRequest www =
                 UnityWebRequest.Post(
                     "https://scores.example/save_score.php",
                     form
@@ -104,6 +104,8 @@ public class OnlineLeaderboard : MonoBehaviour
             if (www.result != UnityWebRequest.Result.Success)
             {
                 tudoEnviado = false;
+                // Keeps only the scores not yet sent, so those already sent aren't sent again.
+                OfflineRankingManager.RemoveOfflineScores(lista.scores.IndexOf(score));
                 break;
             }
         }

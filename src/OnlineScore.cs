@@ -10,7 +10,7 @@ public class OnlineScore : MonoBehaviour
         form.AddField("nome", nome);
         form.AddField("pontos", pontos);
 
-        UnityWebRequest www = UnityWebRequest.Post("https://scores.example/save_score.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("https://scores.example/save_score.php", form);
         yield return www.SendWebRequest();
 
         if (www.result == UnityWebRequest.Result.Success)

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -10,9 +12,11 @@ public class LeaderboardTests : GameTest, IDisposable
 {
     WebApplication server;
 
-    void StartServer()
+    void StartServer(Func<HttpContext, RequestDelegate, Task> before = null)
     {
         server = ScoreServer.Create("--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=None");
+        if (before != null)
+            server.Use(before);
         server.StartAsync().Wait();
         Environment.SetEnvironmentVariable("WEBREQUEST_REDIRECT", "https://scores.example=" + server.Urls.First());
     }
@@ -91,12 +95,25 @@ public class LeaderboardTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void ScoresKeptOfflineAreSentAtTheNextStartThenCleared()
+    public void ScoresKeptOfflineAreSentAtTheNextStartThenClearedAndEachSentOnce()
     {
         OfflineRankingManager.SaveOfflineScore("Ana", 30);
         OfflineRankingManager.SaveOfflineScore("Bia", 45);
         Engine.Reset();
-        StartServer();
+        // The server fails the second score sent: only that one stays kept.
+        int posts = 0;
+        StartServer(async (context, next) =>
+        {
+            if (context.Request.Method == "POST" && ++posts == 2)
+                context.Response.StatusCode = 500;
+            else
+                await next(context);
+        });
+        Leaderboard();
+        RunUntil(() => OfflineRankingManager.GetOfflineScores().scores.Count == 1);
+        Assert.Equal("Bia", OfflineRankingManager.GetOfflineScores().scores.Single().nome);
+
+        Engine.Reset();
         OnlineLeaderboard board = Leaderboard();
         RunUntil(() => log.ToString().Contains("Scores sincronizados."));
         Assert.Empty(OfflineRankingManager.GetOfflineScores().scores);

@@ -71,11 +71,14 @@ public class ZoneTests : GameTest
         Engine.Run(0.5f);
         Assert.Equal("cidade", music.audioSource.clip.name);
         Assert.InRange(music.audioSource.volume, 0.4f, 0.6f);
-        Engine.Run(1.6f);
-        Assert.Equal(("praca", 1f), (music.audioSource.clip.name, music.audioSource.volume));
 
+        // Leaving halfway through the fade: the music comes back at its own level, not the half-faded one.
         player.position = new Vector3(10, 0, 0);
         Engine.Run(2.1f);
         Assert.Equal(("cidade", 1f), (music.audioSource.clip.name, music.audioSource.volume));
+
+        player.position = Vector3.zero;
+        Engine.Run(2.1f);
+        Assert.Equal(("praca", 1f), (music.audioSource.clip.name, music.audioSource.volume));
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -41,6 +41,8 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Post(string uri, WWWForm formData) =>
             new UnityWebRequest(HttpMethod.Post, uri, new FormUrlEncodedContent(formData.fields));
+
+        public void Dispose() => request.Dispose();
 
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation(Task.Run(Send));
 
