@@ -50,7 +50,7 @@ namespace UnityEngine.Networking
         {
             try
             {
-                HttpResponseMessage response = await client.SendAsync(request);
+                using HttpResponseMessage response = await client.SendAsync(request);
                 downloadHandler.text = await response.Content.ReadAsStringAsync();
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
             }
