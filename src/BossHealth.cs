@@ -82,6 +82,6 @@ public class BossHealth : MonoBehaviour
 
     public float GetHealthPercent()
     {
-        return (float)currentHealth / (float)maxHealth;
+        return (float)currentHealth / maxHealth;
     }
 }
